@@ -1,0 +1,24 @@
+using UnityEngine;
+
+[RequireComponent (typeof(Rigidbody))]
+public class FauxGravityBody : MonoBehaviour {
+
+    public FauxGravityAttractor attractor;
+    private Transform myTransform;
+	Rigidbody rb;
+
+	// Use this for initialization
+	void Start () {
+		rb = GetComponent<Rigidbody> ();
+		// Rotation is frozen so collisions cannot tip the body. Built-in gravity is off, so only
+		// the attractor pulls.
+		rb.constraints = RigidbodyConstraints.FreezeRotation;
+		rb.useGravity = false;
+        myTransform = transform;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		attractor.Attract (rb);
+	}
+}
