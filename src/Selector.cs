@@ -335,7 +335,7 @@ public class Selector : MonoBehaviour
         for (int i = 0; i < units.Count; i++)
         {
             // Only an idle villager is assigned, and only one per building.
-            if (units[i].AI == Villager.Behaviors.None)
+            if (units[i].AI == Villager.Behaviors.Idle)
             {
                 units[i].StartWork(building);
                 units[i].ClearAction();
