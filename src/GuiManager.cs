@@ -10,5 +10,7 @@ public class GuiManager : MonoBehaviour {
 
     public void ToggleBuyMode()
     {
+        bottomBar.SetActive(!bottomBar.activeSelf);
+        blackScreen.SetActive(!blackScreen.activeSelf);
     }
 }
