@@ -319,8 +319,8 @@ public class Selector : MonoBehaviour
         // Only the first selected villager is sent; the loop ends after one pass.
         for (int i = 0; i < units.Count; i++)
         {
-            units[i].StartFight(_enemy);
             units[i].ClearAction();
+            units[i].StartFight(_enemy);
             // Marks the enemy taken so the next right-click cannot send another villager.
             _enemy.isOccupied = true;
             break;
