@@ -383,6 +383,7 @@ public class Villager : MonoBehaviour
             {
                 // Move() at once hides the bar and, if already at the old spot, goes idle.
                 nav.destination = lastKnownWorkPlace;
+                AI = Behaviors.Move;
 
                 SetWork(Enums.ActionType.None);
                 Move();
