@@ -123,10 +123,11 @@ public class CameraController : MonoBehaviour
 			direction -= transform.right;
 
 		//Limits camera so you don't get lost
+		pos += direction;
 		pos.x = Mathf.Clamp(pos.x, -panLimit.x, panLimit.x);
 		pos.z = Mathf.Clamp(pos.z, -panLimit.y, panLimit.y);
 
 		//Pan camera
-		transform.position = Vector3.Lerp(transform.position, pos + direction, Time.deltaTime * speed);
+		transform.position = Vector3.Lerp(transform.position, pos, Time.deltaTime * speed);
 	}
 }
