@@ -40,7 +40,16 @@ public class Commands
     public void Run(params string[] lines)
     {
         foreach (var line in lines)
-            RunLine(line.Trim());
+        {
+            try
+            {
+                RunLine(line.Trim());
+            }
+            catch (System.Exception e) when (e is System.FormatException || e is System.IndexOutOfRangeException)
+            {
+                System.Console.WriteLine("Can't read: " + line);
+            }
+        }
     }
 
     void RunLine(string line)
