@@ -47,7 +47,7 @@ namespace UnityEngine
                 }
             foreach (var script in Running())
                 Send(script, "FixedUpdate");
-            Physics.Step(Time.deltaTime, Active<Collider>().ToList(), Active<Rigidbody>());
+            Physics.Step(Time.deltaTime, Active<Collider>(), Active<Rigidbody>());
             foreach (var script in Running())
                 Send(script, "Update");
             foreach (var agent in Active<UnityEngine.AI.NavMeshAgent>().Where(a => a.enabled))
