@@ -18,8 +18,8 @@ public class FauxGravityAttractor : MonoBehaviour {
 
         // Align the body's up axis with the centre of planet
         Quaternion targetRotation = Quaternion.FromToRotation(localUp, gravityUp) * rb.transform.rotation;
-        // Slerp clamps its factor at 1, so at 50 fps or slower the body snaps fully upright.
-        // Faster frame rates turn it gradually.
+        // Bodies call this each physics step. Slerp clamps its factor at 1, so at 50 steps a
+        // second or fewer the body snaps fully upright. Faster step rates turn it gradually.
         rb.transform.rotation = Quaternion.Slerp(rb.transform.rotation, targetRotation, 50 * Time.deltaTime);
     }
 }

@@ -17,8 +17,8 @@ public class FauxGravityBody : MonoBehaviour {
         myTransform = transform;
 	}
 	
-	// Update is called once per frame
-	void Update () {
+	// FixedUpdate is called once per physics step, so the pull does not depend on the frame rate
+	void FixedUpdate () {
 		attractor.Attract (rb);
 	}
 }

@@ -297,9 +297,12 @@ public class JobTests
         foreach (var body in new[] { "Wanderer", "Player" }.Select(name => GameObject.Find(name).transform))
         {
             float before = Vector3.Distance(body.position, planet);
-            game.Run("frames 30");
+            game.Run("frames 29");
+            // Bodies are pulled and turned in the physics step, before the step moves them.
+            var away = (body.position - planet).normalized;
+            game.Run("frames 1");
             Assert.True(Vector3.Distance(body.position, planet) < before);
-            Assert.InRange(Vector3.Distance(body.up, (body.position - planet).normalized), 0, 0.01f);
+            Assert.InRange(Vector3.Distance(body.up, away), 0, 0.005f);
         }
     }
 
