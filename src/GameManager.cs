@@ -66,7 +66,7 @@ public class GameManager : MonoBehaviour {
         {
             if (instance == null)
             {
-                Debug.LogError("GAME MANAGER DOESN'T EXIST Input THE SCENE!");
+                Debug.LogError("GAME MANAGER DOESN'T EXIST IN THE SCENE!");
             }
             return instance;
         }
