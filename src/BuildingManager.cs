@@ -66,7 +66,6 @@ public class BuildingManager : MonoBehaviour {
         // Keeps the prefab's own material before the green preview replaces it, so it can be put
         // back later.
         selectorScript.buildingPreviousMaterial = boughtBuildingRenderer.material;
-        selectorScript.buildingPreviousMaterial = boughtBuildingRenderer.material;
         boughtBuildingRenderer.material = selectorScript.greenPlacement;
 
         BuildingPlacement placementScript = selectorScript.boughtBuilding.GetComponent<BuildingPlacement>();
