@@ -177,8 +177,8 @@ public class Enemy : MonoBehaviour
 
         Quaternion _lookRot = Quaternion.LookRotation(_dir);
 
-        // Exact rotation equality; RotateTowards reaches the target exactly once it is within one
-        // step.
+        // Unity's quaternion equality tolerates tiny differences; RotateTowards reaches the target
+        // once it is within one step.
         if (transform.rotation == _lookRot)
             return true;
 
